@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Stores;
 
 /// <summary>
 /// Runs one play session: a state machine driven by Update, item presses and screen touches. It

@@ -243,7 +243,7 @@ public class MenuSystem : MonoBehaviour
 	/// Either callback may be null, in which case that button only closes the pop-up. An empty or
 	/// null cancelText hides the cancel button.
 	/// </summary>
-	public void ShowPopup(string message, string confirmText, string cancelText, PopupCallback confirmCallback, PopupCallback cancelCallback, bool smallMessageText = false)
+	public void ShowPopup(string message, string confirmText, string cancelText = null, PopupCallback confirmCallback = null, PopupCallback cancelCallback = null, bool smallMessageText = false)
 	{
 		if (smallMessageText == true)
 		{
