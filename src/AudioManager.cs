@@ -102,7 +102,7 @@ public class AudioManager : MonoBehaviour
                 }          
                 break;
             case Globals.SFX.MultiplierReset:
-                m_multiplierSource.clip = m_audioAssets.m_neutral;
+                m_multiplierSource.clip = m_audioAssets.m_soundBanks[m_currentSoundBank].m_multiplierReset;
                 m_multiplierSource.Play();
                 break;
             case Globals.SFX.Neutral:
