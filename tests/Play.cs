@@ -44,6 +44,21 @@ namespace Tests
         /// <summary>Boots through the splashes and waits for the main menu to settle.</summary>
         public Play ToMainMenu() { return Do("wait 6", "wait 0.5"); }
 
+        /// <summary>Plays the first game's tutorial level through and goes back to the main menu.</summary>
+        public Play FinishTutorial()
+        {
+            ToMainMenu().Do("click Standard", "wait 0.5", "click Normal", "wait 1.5", "click Bottom Of Screen", "click Bottom Of Screen", "wait 0.1");
+            foreach (string item in ReadGrid().correct) Do("click " + item);
+            return Do("click Pause", "click Exit", "wait 1.5");
+        }
+
+        /// <summary>From the main menu: picks a mode (and a skill) and waits for the game to load.</summary>
+        public Play StartGame(string mode, string skill = null)
+        {
+            Do("click " + mode, "wait 0.5");
+            return Do(skill == null ? "wait 1" : "click " + skill, "wait 1.5");
+        }
+
         public void Dispose()
         {
             int thrown = Engine.Exceptions.Count;
