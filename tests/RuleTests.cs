@@ -253,6 +253,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AudioManager_WarnsOnceAtThreeQuartersAndChangesTrackAtALevelStartAfterTheCooldown()
+        {
+            using var play = new Play();
+            play.FinishTutorial().StartGame("Standard", "Normal").Do("wait 85");
+            play.ClearLevel();
+            play.Do("wait 3.2");
+            Assert.Equal("Level 2", Text("Level"));
+            Assert.True(play.Said("sound: CygnusLoop2"));
+            Assert.DoesNotContain(play.Log, l => l.EndsWith("TimeWarning"));
+            play.Do("tap", "wait 33");
+            Assert.False(play.Said("sound: Bank2 TimeWarning"));
+            play.Do("wait 1.5");
+            Assert.Equal(1, play.Count("sound: Bank2 TimeWarning"));
+        }
+
+        [Fact]
         public void AchievementManager_ThresholdsAndTheSwitchThatDisablesThem()
         {
             using var play = new Play();
