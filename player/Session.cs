@@ -73,7 +73,7 @@ namespace Player
                     break;
                 case "slide":
                     string name = string.Join(" ", words.Skip(1).Take(words.Length - 2));
-                    Slider slider = Find(name) == null ? null : Find(name).GetComponent<Slider>();
+                    Slider slider = Find(name)?.GetComponent<Slider>();
                     if (slider == null) { Engine.Print("no active slider named " + name); return; }
                     Engine.Slide(slider, float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture));
                     break;

@@ -73,13 +73,13 @@ namespace Tests
         /// <summary>The words on an active, enabled text, or null.</summary>
         public static string Text(string name)
         {
-            Text text = Find(name) == null ? null : Find(name).GetComponent<Text>();
+            Text text = Find(name)?.GetComponent<Text>();
             return text != null && text.enabled ? text.text : null;
         }
 
         public static SpriteRenderer Sprite(string name)
         {
-            SpriteRenderer sprite = Find(name) == null ? null : Find(name).GetComponent<SpriteRenderer>();
+            SpriteRenderer sprite = Find(name)?.GetComponent<SpriteRenderer>();
             return sprite != null && sprite.enabled ? sprite : null;
         }
 
