@@ -685,7 +685,7 @@ public class SharedData : MonoBehaviour
 		{
 			Debug.Log ("Failed to load settings. Reason: " + exSerial.Message);
 			m_savedData.SetDefaults();
-			m_highScores = m_savedData.m_highScores;
+			CopySettingsFromSaveData();
 			file.Close ();
 			SaveSettings (); //Save defaults
 		} 
@@ -693,7 +693,7 @@ public class SharedData : MonoBehaviour
 		{
 			Debug.Log ("Failed to load settings. Reason: " + ex.Message);
 			m_savedData.SetDefaults();
-			m_highScores = m_savedData.m_highScores;
+			CopySettingsFromSaveData();
 			file.Close ();
 			SaveSettings (); //Save defaults
 		} 
@@ -701,7 +701,7 @@ public class SharedData : MonoBehaviour
 		{
 			Debug.Log ("Failed to load settings. Reason: " + ex.Message);
 			m_savedData.SetDefaults();
-			m_highScores = m_savedData.m_highScores;
+			CopySettingsFromSaveData();
 			file.Close ();
 			SaveSettings (); //Save defaults
 		} 

@@ -315,6 +315,10 @@ namespace Tests
             List<Color> table = Enumerable.Range(14, 6).Select(i => Find("Globals").GetComponent<SharedData>().GetRawColor(i)).ToList();
             for (int i = 0; i < 25; i++) Assert.Contains(Sprite("Item " + i).color, table);
             Assert.Equal(0.4f, Find("Globals").GetComponent<AudioSource>().volume);
+            File.WriteAllText(Path.Combine(data, "Settings.dat"), "not a settings file");
+            play.Start();
+            play.ToMainMenu();
+            Assert.Equal(0.65f, Find("Globals").GetComponent<AudioSource>().volume);
         }
 
         [Fact]
