@@ -222,6 +222,8 @@ public class MenuSystem : MonoBehaviour
 	/// </summary>
 	public void ShowNonCancellablePopup(string message)
 	{
+		m_popUpMessageText.gameObject.SetActive(true);
+		m_popUpSmallMessageText.gameObject.SetActive(false);
 		m_popUpMessageText.text = message;
 		m_popUpConfirmText.enabled = false;
 		m_popUpCancelText.enabled = false;

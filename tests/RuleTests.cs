@@ -200,6 +200,9 @@ namespace Tests
             play.Do("back");
             Assert.False(Shown("Message"));
             Assert.True(Shown("Reset Scores"));
+            play.Do("steam off", "wait 0.1", "click Confirm");
+            menus.ShowNonCancellablePopup("Processing purchase...");
+            Assert.Equal("Processing purchase...", Text("Message"));
         }
 
         [Fact]
