@@ -36,7 +36,7 @@ public class Heart : MonoBehaviour
                 }
                 else
                 {
-                    m_currentFadeOpacity = -1;
+                    m_currentFadeOpacity = 0;
                 }
             }
             else
