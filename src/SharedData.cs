@@ -447,11 +447,11 @@ public class SharedData : MonoBehaviour
 
 	public Color GetGameColor(int colorNum)
 	{
-		if (m_colorTable [colorNum] == -1) 
+		if (colorNum >= 0 && colorNum < 6 && m_colorTable [colorNum] == -1) 
 		{
 			Debug.Log( "woops: colorNum = " + colorNum);
 		}
-		if (colorNum >= 0 && colorNum < 6) 
+		if (colorNum >= 0 && colorNum < 6 && m_colorTable [colorNum] != -1) 
 		{
 			return m_rawColors [m_colorTable [colorNum]];
 		} 
