@@ -102,6 +102,9 @@ public class Timer : MonoBehaviour
         {
             m_renderers[i].enabled = visible;
         }
+
+        // Half 2 only shows in the second half of the countdown, as UpdateVisual sets it.
+        m_timerBlackHalf2Renderer.enabled = visible && (m_totalTime - m_secondsRemaining) / m_totalTime >= 0.5f;
     }
 
     public void SetTimeBonusMode(bool inBool)
