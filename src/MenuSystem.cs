@@ -281,31 +281,30 @@ public class MenuSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The callback runs before the pop-up closes, so a callback that opens another pop-up has it
-	/// hidden again straight away.
+	/// The callback runs after the pop-up closes, so a callback may open another pop-up.
 	/// </summary>
 	public void PopupConfirmPress()
 	{
+		m_popUpRoot.SetActive(false);
+		m_popUpMode = false;
+		m_currentBaseMenu.SetGameObjectActive(true);
+
 		if (m_popUpConfirmCallback != null)
 		{
 			m_popUpConfirmCallback();
 		}
-
-		m_popUpRoot.SetActive(false);
-		m_popUpMode = false;
-		m_currentBaseMenu.SetGameObjectActive(true);
 	}
 
 	public void PopupCancelPress()
 	{
+		m_popUpRoot.SetActive(false);
+		m_popUpMode = false;
+		m_currentBaseMenu.SetGameObjectActive(true);
+
 		if (m_popUpCancelCallback != null)
 		{
 			m_popUpCancelCallback();
 		}
-
-		m_popUpRoot.SetActive(false);
-		m_popUpMode = false;
-		m_currentBaseMenu.SetGameObjectActive(true);
 	}
 
 	/// <summary>
