@@ -89,7 +89,7 @@ public class AchievementManager : MonoBehaviour
 		if (m_sharedData.ApplicationMode == Globals.ApplicationMode.Chaos)
 		{
 			// Losing no lives (lives == 3) is needed for both Zen pathfinder and Zen master.
-			if (lives == 3)
+			if (lives == Globals.MaxLives)
 			{
 				UpdateAchievement(Globals.Achievements.ZenPathfinder);
 

@@ -119,7 +119,7 @@ public class CognizerGame : MonoBehaviour
         m_levelConditions.SetUpGameParameters();
 
         m_currentLevel = 0;
-        SetLives(3);
+        SetLives(Globals.MaxLives);
         ResetScore();
         m_speedClickMultiplier = 1;
         m_interface.SetScoreDisplay(m_score);
@@ -700,7 +700,7 @@ public class CognizerGame : MonoBehaviour
                 m_displayTimer = c_levelCompleteDisplay;
 
                 // Report to achieves - level complete
-                if (m_lives == 3)
+                if (m_lives == Globals.MaxLives)
                 {
                     m_sharedData.AchievesManager.CompletedLevelWithMaxLives(m_currentLevel);
                 }
@@ -722,7 +722,7 @@ public class CognizerGame : MonoBehaviour
                 m_displayTimer = c_chaosCompleteDisplay;
                 // The reported score already includes 1000 per remaining life, matching the bonus
                 // that ChaosBonusDisplay will add.
-                m_analyticsHandler.SendCompletedChaosModeEvent(m_score + (m_lives * 1000), m_lives);
+                m_analyticsHandler.SendCompletedChaosModeEvent(m_score + (m_lives * Globals.ChaosLifeBonus), m_lives);
                 break;
             
             case CognizerGameState.ChaosBonusDisplay:
@@ -851,9 +851,9 @@ public class CognizerGame : MonoBehaviour
     {
         m_lives++;
         // Lives are capped at 3, matching the max-lives check.
-        if (m_lives > 3)
+        if (m_lives > Globals.MaxLives)
         {
-            m_lives = 3;
+            m_lives = Globals.MaxLives;
         }
         m_interface.AddLife();
     }
@@ -871,9 +871,9 @@ public class CognizerGame : MonoBehaviour
 
     private void SetLives(int lives)
     {
-        if (lives > 3)
+        if (lives > Globals.MaxLives)
         {
-            lives = 3;
+            lives = Globals.MaxLives;
         }
 
         m_lives = lives;

@@ -472,7 +472,7 @@ public class Interface : MonoBehaviour {
 
 		// show the right ones for this level
 		int numIndicators=0;
-		for (int colorIndex=0; colorIndex < 6; ++colorIndex )
+		for (int colorIndex=0; colorIndex < Globals.NumGameColors; ++colorIndex )
 		{
 			// Click indicators are filled in order, colours first (0-5) then shapes (0-6), so
 			// m_clickRuleIndicators needs one slot per active rule. BlinkNotRulesForItem depends
@@ -484,7 +484,7 @@ public class Interface : MonoBehaviour {
 				++numIndicators;
 			}
 		}
-		for (int shapeIndex=0; shapeIndex < 7; ++shapeIndex )
+		for (int shapeIndex=0; shapeIndex < Globals.NumGameShapes; ++shapeIndex )
 		{
 			if( m_levelConditions.ClickShapes[ shapeIndex ] )
 			{
@@ -496,7 +496,7 @@ public class Interface : MonoBehaviour {
 		
 		
 		numIndicators=0;
-		for (int colorIndex=0; colorIndex < 6; ++colorIndex )
+		for (int colorIndex=0; colorIndex < Globals.NumGameColors; ++colorIndex )
 		{
 			if( m_levelConditions.NotClickColors[ colorIndex ] )
 			{
@@ -505,7 +505,7 @@ public class Interface : MonoBehaviour {
 				++numIndicators;
 			}
 		}
-		for (int shapeIndex=0; shapeIndex < 7; ++shapeIndex )
+		for (int shapeIndex=0; shapeIndex < Globals.NumGameShapes; ++shapeIndex )
 		{
 			if( m_levelConditions.NotClickShapes[ shapeIndex ] )
 			{
@@ -541,7 +541,7 @@ public class Interface : MonoBehaviour {
 		// counter steps for every active rule, not only matching ones. With NOT colours 1 and 4
 		// and NOT shape 2, an item of colour 4 blinks slot 1, and an item of shape 2 blinks slot
 		// 2.
-		for (int colorIndex=0; colorIndex < 6; ++colorIndex )
+		for (int colorIndex=0; colorIndex < Globals.NumGameColors; ++colorIndex )
 		{
 			if( m_levelConditions.NotClickColors[ colorIndex ] )
 			{
@@ -553,7 +553,7 @@ public class Interface : MonoBehaviour {
 					
 			}
 		}
-		for (int shapeIndex=0; shapeIndex < 7; ++shapeIndex )
+		for (int shapeIndex=0; shapeIndex < Globals.NumGameShapes; ++shapeIndex )
 		{
 			if( m_levelConditions.NotClickShapes[ shapeIndex ] )
 			{

@@ -24,10 +24,10 @@ public class LevelConditions
 	private int m_standardLevelCycleSize;
 	private int m_standardLevelCycleStart;
 
-	private bool[] m_clickColors = new bool[6];
-	private bool[] m_clickShapes = new bool[7];
-	private bool[] m_notClickColors = new bool[6];
-	private bool[] m_notClickShapes = new bool[7];
+	private bool[] m_clickColors = new bool[Globals.NumGameColors];
+	private bool[] m_clickShapes = new bool[Globals.NumGameShapes];
+	private bool[] m_notClickColors = new bool[Globals.NumGameColors];
+	private bool[] m_notClickShapes = new bool[Globals.NumGameShapes];
 
 	private int m_numItemsToClick;
 	private int m_numItemsNotToClick;
@@ -172,7 +172,7 @@ public class LevelConditions
 		// Splits the colours into three groups. A colour with a not-click rule goes to the random
 		// group and wins over a click rule. A click colour goes to the click group. Any other
 		// colour goes to the error group, which holds neutral colours.
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < Globals.NumGameColors; i++)
 		{
 			if (!NotClickColors[i])
 			{
@@ -191,7 +191,7 @@ public class LevelConditions
 			}
 		}
 
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < Globals.NumGameShapes; i++)
 		{
 			if (!NotClickShapes[i])
 			{
@@ -306,13 +306,13 @@ public class LevelConditions
 			if (tempReturn < randomColIndexes.Count)
 			{
 				tempItem.SetColorIndex(randomColIndexes[tempReturn]);
-				tempItem.SetShapeIndex(m_sharedData.GetRandomIntZeroToNotIncluding(7));
+				tempItem.SetShapeIndex(m_sharedData.GetRandomIntZeroToNotIncluding(Globals.NumGameShapes));
 			}
 			else
 			{
 				tempReturn -= randomColIndexes.Count;
 				tempItem.SetShapeIndex(randomShapeIndexes[tempReturn]);
-				tempItem.SetColorIndex(m_sharedData.GetRandomIntZeroToNotIncluding(6));
+				tempItem.SetColorIndex(m_sharedData.GetRandomIntZeroToNotIncluding(Globals.NumGameColors));
 			}
 
 		}
@@ -405,7 +405,7 @@ public class LevelConditions
 			int tempReturn;
 			System.Collections.Generic.List<int> indexList = new System.Collections.Generic.List<int>();
 
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < Globals.NumGameColors; i++)
 			{
 				indexList.Add(i);
 			}
@@ -425,7 +425,7 @@ public class LevelConditions
 			}
 
 			System.Collections.Generic.List<int> shapeIndexList = new System.Collections.Generic.List<int>();
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < Globals.NumGameShapes; i++)
 			{
 				shapeIndexList.Add(i);
 			}

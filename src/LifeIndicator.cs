@@ -18,7 +18,7 @@ public class LifeIndicator : MonoBehaviour
 		m_lives = lives;
 
 		// Expects exactly three hearts. A value above 3 here runs past the array.
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Globals.MaxLives; i++)
 		{
 			m_hearts[i].SetVisible(false);
 		}
@@ -34,13 +34,13 @@ public class LifeIndicator : MonoBehaviour
 		m_lives++;
 
 		// Lives are capped at 3, and fading a heart in happens only while below the cap.
-		if (m_lives <= 3)
+		if (m_lives <= Globals.MaxLives)
 		{			
 			m_hearts[m_lives - 1].StartFade(true);
 		}
 		else
 		{
-			m_lives = 3;
+			m_lives = Globals.MaxLives;
 		}
 	}
 

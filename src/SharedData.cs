@@ -447,11 +447,11 @@ public class SharedData : MonoBehaviour
 
 	public Color GetGameColor(int colorNum)
 	{
-		if (colorNum >= 0 && colorNum < 6 && m_colorTable [colorNum] == -1) 
+		if (colorNum >= 0 && colorNum < Globals.NumGameColors && m_colorTable [colorNum] == -1) 
 		{
 			Debug.Log( "woops: colorNum = " + colorNum);
 		}
-		if (colorNum >= 0 && colorNum < 6 && m_colorTable [colorNum] != -1) 
+		if (colorNum >= 0 && colorNum < Globals.NumGameColors && m_colorTable [colorNum] != -1) 
 		{
 			return m_rawColors [m_colorTable [colorNum]];
 		} 
@@ -463,7 +463,7 @@ public class SharedData : MonoBehaviour
 
 	public Color GetRawColor(int colorNum)
 	{
-		if (colorNum >= 0 && colorNum < 20)
+		if (colorNum >= 0 && colorNum < Globals.NumColors)
 		{
 			return m_rawColors [colorNum];
 		}
@@ -909,7 +909,7 @@ public class SharedData : MonoBehaviour
 		// If we end up here who colorTableString is null or empty, this is first run, setup default color table.
 		if (string.IsNullOrEmpty(colorTableString))
 		{
-			for (int i = 0; i < 6; ++i)
+			for (int i = 0; i < Globals.NumGameColors; ++i)
 			{
 				m_colorTable.Add(i);
 			}
