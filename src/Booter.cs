@@ -22,7 +22,7 @@ public class Booter : MonoBehaviour
             sharedData.Initialize();
 
             // create the analytics tracker
-            AnalyticsHandler ahl = globals.AddComponent<AnalyticsHandler>();
+            globals.AddComponent<AnalyticsHandler>();
 
             AudioManager audioManager = globals.AddComponent<AudioManager>();
             // Audio must be initialized before the volumes are applied and the boot track plays,
@@ -41,7 +41,7 @@ public class Booter : MonoBehaviour
             AchievementManager achieves = globals.AddComponent<AchievementManager>();
             sharedData.AchievesManager = achieves;
             
-            ExternalBackButtonMonitor bbm = globals.AddComponent<ExternalBackButtonMonitor>();            
+            globals.AddComponent<ExternalBackButtonMonitor>();
         }
     }
 }

@@ -278,8 +278,8 @@ public class CognizerGame : MonoBehaviour
                 m_bonusAdded += actualChange;
                 m_remainingTimeBonus -= actualChange;
 
-                m_interface.SetScoreDisplay(m_score + (int)Mathf.RoundToInt(m_bonusAdded));
-                m_interface.SetTimeBonusText((int)Mathf.RoundToInt(m_bonusAdded));
+                m_interface.SetScoreDisplay(m_score + Mathf.RoundToInt(m_bonusAdded));
+                m_interface.SetTimeBonusText(Mathf.RoundToInt(m_bonusAdded));
 
                 if (m_displayTimer == 0)
                 {
@@ -293,7 +293,7 @@ public class CognizerGame : MonoBehaviour
                 {
                     // The time bonus enters the real score only here. Earlier frames only
                     // displayed score plus bonus.
-                    ChangeScore((int)Mathf.RoundToInt(m_bonusAdded));
+                    ChangeScore(Mathf.RoundToInt(m_bonusAdded));
                     m_interface.SetScoreDisplay(m_score);
                     NextLevel();
                 }

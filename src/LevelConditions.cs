@@ -257,7 +257,7 @@ public class LevelConditions
 			tempItem = items[allItemIndexes[tempReturn]];
 			allItemIndexes.Remove(allItemIndexes[tempReturn]);
 			//toggle colour for toggle shape or visa versa
-			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding((clickColIndexes.Count + clickShapeIndexes.Count));
+			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(clickColIndexes.Count + clickShapeIndexes.Count);
 			if (tempReturn < clickColIndexes.Count)
 			{
 				tempItem.SetColorIndex(clickColIndexes[tempReturn]);
@@ -302,7 +302,7 @@ public class LevelConditions
 			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(allItemIndexes.Count);
 			tempItem = items[allItemIndexes[tempReturn]];
 			allItemIndexes.Remove(allItemIndexes[tempReturn]);
-			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding((randomColIndexes.Count + randomShapeIndexes.Count));
+			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(randomColIndexes.Count + randomShapeIndexes.Count);
 			if (tempReturn < randomColIndexes.Count)
 			{
 				tempItem.SetColorIndex(randomColIndexes[tempReturn]);
@@ -453,7 +453,7 @@ public class LevelConditions
 
 		//work out time allowed
 		//based on skill level
-		int tempInt = UnityEngine.Mathf.FloorToInt((float)(m_currentLevel - 1) / (float)m_standardLevelCycleSize);
+		int tempInt = UnityEngine.Mathf.FloorToInt((float)(m_currentLevel - 1) / m_standardLevelCycleSize);
 		float[] tempTimeLimits;
 		switch (m_sharedData.SkillLevel)
 		{
@@ -473,7 +473,7 @@ public class LevelConditions
 
 		for (int i = tempInt, j = 0; i >= 0; i--, j++)
 		{
-			if ((j) < tempTimeLimits.Length)
+			if (j < tempTimeLimits.Length)
 			{
 				m_allowedTime = tempTimeLimits[j];
 			}

@@ -847,7 +847,6 @@ public class SharedData : MonoBehaviour
 		m_highScores = m_savedData.m_highScores;
 		m_effectsVolume = m_savedData.m_effectsVolume;
 		m_musicVolume = m_savedData.m_musicVolume;
-		m_highScores = m_savedData.m_highScores;
 		m_nextBootTrack = m_savedData.m_nextBootTrack;
 
 		if( m_savedData.m_enabledMusicTracks == null )
