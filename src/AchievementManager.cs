@@ -13,8 +13,8 @@ public class AchievementManager : MonoBehaviour
 	{
 		// Relies on a scene object named "Globals" with a SharedData component existing before
 		// Awake.
-		GameObject GlobalsObject = GameObject.Find("Globals");
-		m_sharedData = GlobalsObject.GetComponent<SharedData>();
+		GameObject globalsObject = GameObject.Find("Globals");
+		m_sharedData = globalsObject.GetComponent<SharedData>();
 	}
 	
 	// Achievements

@@ -31,9 +31,9 @@ public class BackgroundScroller : MonoBehaviour
 
     private void Start()
     {
-        GameObject gameObject = GameObject.Find("Globals");
+        GameObject globals = GameObject.Find("Globals");
         // Requires a Globals object; unlike Timer there is no null check here.
-        m_sharedData = gameObject.GetComponent<SharedData>();
+        m_sharedData = globals.GetComponent<SharedData>();
     }
 
     private void Update()
@@ -174,15 +174,15 @@ public class BackgroundScroller : MonoBehaviour
         m_blockerBottom.transform.localScale = m_blockerBottom.transform.localScale * m_sharedData.ScaleFactor;
 
         // generate rows that cover the entire screen - auto resize with the screen
-        float currentX = m_itemSize;
+        float currentY = m_itemSize;
 
         // Rows start one item above the top and are added downward until they pass the bottom, so
         // the screen stays covered while scrolling.
-        while ( currentX > -m_canvasRect.height )
+        while ( currentY > -m_canvasRect.height )
         {
             GameObject row = new GameObject("Row");
             row.transform.SetParent(m_rootBackgroundObject.transform);
-            row.transform.localPosition = new Vector3(0.0f, currentX, 1.0f);
+            row.transform.localPosition = new Vector3(0.0f, currentY, 1.0f);
             row.transform.localScale = new Vector3 (1.0f, 1.0f, 1.0f);
 
             m_backgroundRows.Add(row);
@@ -202,7 +202,7 @@ public class BackgroundScroller : MonoBehaviour
 
             RandomizeRow(row);
 
-            currentX -= m_itemSize;
+            currentY -= m_itemSize;
         }
     }
 }

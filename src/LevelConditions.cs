@@ -15,7 +15,7 @@ public class LevelConditions
 	/// Read by callers through LastChaosLevel. SetUpLevelRulesChaos has cases only up to this
 	/// level, so a later level would keep the counts left from the last level that was set up.
 	/// </summary>
-	private int c_lastChaosLevel = 15;
+	private const int c_lastChaosLevel = 15;
 
 	private SharedData m_sharedData;
 
@@ -151,9 +151,9 @@ public class LevelConditions
 	/// </summary>
 	public void GenerateNewItemGrid(System.Collections.Generic.List<Item> items)
 	{
-		int tempReturn;
+		int randomIndex;
 		int itemsToUse = m_numItemsNotToClick;
-		Item tempItem;
+		Item item;
 		System.Collections.Generic.List<int> clickColIndexes = new System.Collections.Generic.List<int>();
 		System.Collections.Generic.List<int> clickShapeIndexes = new System.Collections.Generic.List<int>();
 		System.Collections.Generic.List<int> errorColIndexes = new System.Collections.Generic.List<int>();
@@ -216,19 +216,19 @@ public class LevelConditions
 			// with a click colour. There are at least as many as the not-click rules, or half the
 			// items not to click if that is larger. For example, 9 items not to click and 2 rules
 			// gives max(4, 2) = 4.
-			int tempCount = UnityEngine.Mathf.Max((itemsToUse / 2), randomColIndexes.Count + randomShapeIndexes.Count);
+			int mixedItemCount = UnityEngine.Mathf.Max((itemsToUse / 2), randomColIndexes.Count + randomShapeIndexes.Count);
 
-			while (tempCount > 0)
+			while (mixedItemCount > 0)
 			{
 				// Each pass walks the random lists in turn until the count runs out. If neither
-				// condition holds, tempCount never falls and the loop does not end, so every level
+				// condition holds, mixedItemCount never falls and the loop does not end, so every level
 				// with a not-click rule needs the matching click rule of the other kind.
 				if (randomColIndexes.Count > 0 && clickShapeIndexes.Count > 0)
 				{
 					for (int i = 0; i < randomColIndexes.Count; i++)
 					{
-						tempCount--;
-						if (tempCount < 0)
+						mixedItemCount--;
+						if (mixedItemCount < 0)
 						{
 							break;
 						}
@@ -239,8 +239,8 @@ public class LevelConditions
 				{
 					for (int i = 0; i < randomShapeIndexes.Count; i++)
 					{
-						tempCount--;
-						if (tempCount < 0)
+						mixedItemCount--;
+						if (mixedItemCount < 0)
 						{
 							break;
 						}
@@ -253,32 +253,32 @@ public class LevelConditions
 		//100% correct items
 		for (int i = 0; i < m_numItemsToClick; i++)
 		{
-			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(allItemIndexes.Count);
-			tempItem = items[allItemIndexes[tempReturn]];
-			allItemIndexes.Remove(allItemIndexes[tempReturn]);
+			randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(allItemIndexes.Count);
+			item = items[allItemIndexes[randomIndex]];
+			allItemIndexes.Remove(allItemIndexes[randomIndex]);
 			//toggle colour for toggle shape or visa versa
-			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(clickColIndexes.Count + clickShapeIndexes.Count);
-			if (tempReturn < clickColIndexes.Count)
+			randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(clickColIndexes.Count + clickShapeIndexes.Count);
+			if (randomIndex < clickColIndexes.Count)
 			{
-				tempItem.SetColorIndex(clickColIndexes[tempReturn]);
-				tempItem.SetShapeIndex(errorShapeIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(errorShapeIndexes.Count)]);
+				item.SetColorIndex(clickColIndexes[randomIndex]);
+				item.SetShapeIndex(errorShapeIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(errorShapeIndexes.Count)]);
 			}
 			else
 			{
-				tempReturn -= clickColIndexes.Count;
-				tempItem.SetShapeIndex(clickShapeIndexes[tempReturn]);
-				tempItem.SetColorIndex(errorColIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(errorColIndexes.Count)]);
+				randomIndex -= clickColIndexes.Count;
+				item.SetShapeIndex(clickShapeIndexes[randomIndex]);
+				item.SetColorIndex(errorColIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(errorColIndexes.Count)]);
 			}
 		}
 
 		//double toggle error on one correct (preferably not as they give the game away)
 		while (errorColDoubleToggle.Count > 0)
 		{
-			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(allItemIndexes.Count);
-			tempItem = items[allItemIndexes[tempReturn]];
-			allItemIndexes.Remove(allItemIndexes[tempReturn]);
-			tempItem.SetColorIndex(errorColDoubleToggle[0]);
-			tempItem.SetShapeIndex(clickShapeIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(clickShapeIndexes.Count)]);
+			randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(allItemIndexes.Count);
+			item = items[allItemIndexes[randomIndex]];
+			allItemIndexes.Remove(allItemIndexes[randomIndex]);
+			item.SetColorIndex(errorColDoubleToggle[0]);
+			item.SetShapeIndex(clickShapeIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(clickShapeIndexes.Count)]);
 			errorColDoubleToggle.RemoveAt(0);
 			// Each planned mixed item counts toward the items not to click, so the plain error
 			// items below fill only what remains.
@@ -287,11 +287,11 @@ public class LevelConditions
 
 		while (errorShapeDoubleToggle.Count > 0)
 		{
-			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(allItemIndexes.Count);
-			tempItem = items[allItemIndexes[tempReturn]];
-			allItemIndexes.Remove(allItemIndexes[tempReturn]);
-			tempItem.SetColorIndex(clickColIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(clickColIndexes.Count)]);
-			tempItem.SetShapeIndex(errorShapeDoubleToggle[0]);
+			randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(allItemIndexes.Count);
+			item = items[allItemIndexes[randomIndex]];
+			allItemIndexes.Remove(allItemIndexes[randomIndex]);
+			item.SetColorIndex(clickColIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(clickColIndexes.Count)]);
+			item.SetShapeIndex(errorShapeDoubleToggle[0]);
 			errorShapeDoubleToggle.RemoveAt(0);
 			itemsToUse--;
 		}
@@ -299,20 +299,20 @@ public class LevelConditions
 		//100% error items
 		for (int i = 0; i < itemsToUse; i++)
 		{
-			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(allItemIndexes.Count);
-			tempItem = items[allItemIndexes[tempReturn]];
-			allItemIndexes.Remove(allItemIndexes[tempReturn]);
-			tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(randomColIndexes.Count + randomShapeIndexes.Count);
-			if (tempReturn < randomColIndexes.Count)
+			randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(allItemIndexes.Count);
+			item = items[allItemIndexes[randomIndex]];
+			allItemIndexes.Remove(allItemIndexes[randomIndex]);
+			randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(randomColIndexes.Count + randomShapeIndexes.Count);
+			if (randomIndex < randomColIndexes.Count)
 			{
-				tempItem.SetColorIndex(randomColIndexes[tempReturn]);
-				tempItem.SetShapeIndex(m_sharedData.GetRandomIntZeroToNotIncluding(Globals.NumGameShapes));
+				item.SetColorIndex(randomColIndexes[randomIndex]);
+				item.SetShapeIndex(m_sharedData.GetRandomIntZeroToNotIncluding(Globals.NumGameShapes));
 			}
 			else
 			{
-				tempReturn -= randomColIndexes.Count;
-				tempItem.SetShapeIndex(randomShapeIndexes[tempReturn]);
-				tempItem.SetColorIndex(m_sharedData.GetRandomIntZeroToNotIncluding(Globals.NumGameColors));
+				randomIndex -= randomColIndexes.Count;
+				item.SetShapeIndex(randomShapeIndexes[randomIndex]);
+				item.SetColorIndex(m_sharedData.GetRandomIntZeroToNotIncluding(Globals.NumGameColors));
 			}
 
 		}
@@ -320,9 +320,9 @@ public class LevelConditions
 		//set remaining items to neutral
 		for (int i = 0; i < allItemIndexes.Count; i++)
 		{
-			tempItem = items[allItemIndexes[i]];
-			tempItem.SetColorIndex(errorColIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(errorColIndexes.Count)]);
-			tempItem.SetShapeIndex(errorShapeIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(errorShapeIndexes.Count)]);
+			item = items[allItemIndexes[i]];
+			item.SetColorIndex(errorColIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(errorColIndexes.Count)]);
+			item.SetShapeIndex(errorShapeIndexes[m_sharedData.GetRandomIntZeroToNotIncluding(errorShapeIndexes.Count)]);
 		}
 	}
 
@@ -402,7 +402,7 @@ public class LevelConditions
 		}
 		else
 		{
-			int tempReturn;
+			int randomIndex;
 			System.Collections.Generic.List<int> indexList = new System.Collections.Generic.List<int>();
 
 			for (int i = 0; i < Globals.NumGameColors; i++)
@@ -412,16 +412,16 @@ public class LevelConditions
 
 			for (int i = 0; i < m_numClickColorRules; i++)
 			{
-				tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(indexList.Count);
-				m_clickColors[indexList[tempReturn]] = true;
-				indexList.RemoveAt(tempReturn);
+				randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(indexList.Count);
+				m_clickColors[indexList[randomIndex]] = true;
+				indexList.RemoveAt(randomIndex);
 			}
 
 			for (int i = 0; i < m_numNotClickColorRules; i++)
 			{
-				tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(indexList.Count);
-				m_notClickColors[indexList[tempReturn]] = true;
-				indexList.RemoveAt(tempReturn);
+				randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(indexList.Count);
+				m_notClickColors[indexList[randomIndex]] = true;
+				indexList.RemoveAt(randomIndex);
 			}
 
 			System.Collections.Generic.List<int> shapeIndexList = new System.Collections.Generic.List<int>();
@@ -432,16 +432,16 @@ public class LevelConditions
 
 			for (int i = 0; i < m_numClickShapeRules; i++)
 			{
-				tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(shapeIndexList.Count);
-				m_clickShapes[shapeIndexList[tempReturn]] = true;
-				shapeIndexList.RemoveAt(tempReturn);
+				randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(shapeIndexList.Count);
+				m_clickShapes[shapeIndexList[randomIndex]] = true;
+				shapeIndexList.RemoveAt(randomIndex);
 			}
 
 			for (int i = 0; i < m_numNotClickShapeRules; i++)
 			{
-				tempReturn = m_sharedData.GetRandomIntZeroToNotIncluding(shapeIndexList.Count);
-				m_notClickShapes[shapeIndexList[tempReturn]] = true;
-				shapeIndexList.RemoveAt(tempReturn);
+				randomIndex = m_sharedData.GetRandomIntZeroToNotIncluding(shapeIndexList.Count);
+				m_notClickShapes[shapeIndexList[randomIndex]] = true;
+				shapeIndexList.RemoveAt(randomIndex);
 			}
 		}
 
@@ -453,29 +453,29 @@ public class LevelConditions
 
 		//work out time allowed
 		//based on skill level
-		int tempInt = UnityEngine.Mathf.FloorToInt((float)(m_currentLevel - 1) / m_standardLevelCycleSize);
-		float[] tempTimeLimits;
+		int levelBlock = UnityEngine.Mathf.FloorToInt((float)(m_currentLevel - 1) / m_standardLevelCycleSize);
+		float[] timeLimits;
 		switch (m_sharedData.SkillLevel)
 		{
 			case Globals.SkillLevels.Normal:
-				tempTimeLimits = m_standardNormalTimeLimits;
+				timeLimits = m_standardNormalTimeLimits;
 				break;
 			case Globals.SkillLevels.Advanced:
-				tempTimeLimits = m_standardAdvancedTimeLimits;
+				timeLimits = m_standardAdvancedTimeLimits;
 				break;
 			case Globals.SkillLevels.Expert:
-				tempTimeLimits = m_standardExpertTimeLimits;
+				timeLimits = m_standardExpertTimeLimits;
 				break;
 			default:
-				tempTimeLimits = m_standardNormalTimeLimits;
+				timeLimits = m_standardNormalTimeLimits;
 				break;
 		}
 
-		for (int i = tempInt, j = 0; i >= 0; i--, j++)
+		for (int i = levelBlock, j = 0; i >= 0; i--, j++)
 		{
-			if (j < tempTimeLimits.Length)
+			if (j < timeLimits.Length)
 			{
-				m_allowedTime = tempTimeLimits[j];
+				m_allowedTime = timeLimits[j];
 			}
 			else
 			{

@@ -33,12 +33,12 @@ public class Timer : MonoBehaviour
     {
         // Without a Globals object the renderer list stays empty and m_sharedData null, so Update
         // would throw on first use.
-        GameObject gameObject = GameObject.Find("Globals");
+        GameObject globals = GameObject.Find("Globals");
 
-        if (gameObject == null)
+        if (globals == null)
         { return; }
 
-        m_sharedData = gameObject.GetComponent<SharedData>();
+        m_sharedData = globals.GetComponent<SharedData>();
 
         m_paused = true;
 
